@@ -1,0 +1,370 @@
+using Midas;
+using System;
+using KactusDiscovery;
+using System.ServiceModel;
+using PicpcGateway.ServiceReference;
+using System.Runtime.InteropServices;
+
+namespace PicpcGateway
+{
+    [Guid("A80D811A-BAEE-4272-94D7-993AA5F4BD3F")]
+    [ComVisible(true), ClassInterface(ClassInterfaceType.AutoDual)]
+    [ProgId("KNmPicpcBD.KNmPicpc")]
+    public class PicpcComGateway : IPicpcComGateway, IAppServer, IDisposable
+    {
+        #region Código generado por el administrador de objetos
+        private IPicpcWcfService com;
+        private object g_data_in;
+        private object g_data_out;
+        private string g_Txterror;
+        private string g_valueA;
+        private string g_valueB;
+
+        public PicpcComGateway()
+        {
+        }
+
+        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+
+        #region Funciones Remotes
+        private void InicializaServer()
+        {
+            Set_Appserver(g_valueA, g_valueB);
+
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
+            {
+                throw new System.Runtime.InteropServices.COMException(g_Txterror);
+            }
+        }
+        public void Set_Appserver(string valueA, string valueB)
+        {
+            g_valueA = valueA;
+            g_valueB = valueB;
+
+
+            ServiceWrapper<IPicpcWcfService> w = new ServiceWrapper<IPicpcWcfService>(valueA, valueB);
+            com = w.Channel;
+        }
+        #endregion
+
+        #region Miembros de IAppServer
+        public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
+        {
+            try
+            {
+                object RetVal = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+
+                if (RetVal == null)
+                    return System.DBNull.Value;
+                else
+                    return RetVal;
+            }
+            catch (System.ServiceModel.FaultException ex)
+            {
+                throw new System.Runtime.InteropServices.COMException(ex.Message);
+            }
+            catch (System.ServiceModel.CommunicationException)
+            {
+                InicializaServer();
+
+                object RetVal = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+
+                if (RetVal == null)
+                    return System.DBNull.Value;
+                else
+                    return RetVal;
+            }
+            catch (System.TimeoutException)
+            {
+                InicializaServer();
+
+                object RetVal = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+
+                if (RetVal == null)
+                    return System.DBNull.Value;
+                else
+                    return RetVal;
+            }
+            catch (System.Exception ex)
+            {
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message);
+            }
+        }
+        #endregion
+
+        #region Miembros de IAppServer
+        public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
+        {
+            if (CommandText == null)
+                CommandText= "";
+               
+            if (Params is DBNull )
+                Params= "";
+
+            object[] oParametros;
+            if (Params is object[] && !(Params is DBNull ))            
+                oParametros = (object[])Params;            
+            else
+            {
+                oParametros = new object[1];
+                oParametros[0] = Params;
+            }
+
+            try
+            {
+                object RetVal = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oParametros, ref OwnerData);
+                Params = "";
+
+                return RetVal;
+            }
+            catch (System.ServiceModel.FaultException ex)
+            {
+                throw new System.Runtime.InteropServices.COMException(ex.Message);
+            }
+            catch (System.ServiceModel.CommunicationException)
+            {
+                InicializaServer();
+                object RetVal = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oParametros, ref OwnerData);
+                Params = "";
+
+                return RetVal;
+            }
+            catch (System.TimeoutException)
+            {
+                InicializaServer();
+                object RetVal = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oParametros, ref OwnerData);
+                Params = "";
+
+                return RetVal;
+            }
+            catch (System.Exception ex)
+            {
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message);
+            }
+        }
+        #endregion
+
+        #region Miembros de IAppServer
+        public object AS_DataRequest(string ProviderName, object Data)
+        {
+            object[] Data2;
+
+            if (!(Data is DBNull))
+                Data2 = (object[])Data;
+            else
+            {
+             Data2 = new object[1];
+             Data2[0]="";
+            }
+            try
+            {              
+                return com.AS_DataRequest(ProviderName, Data2);
+            }
+            catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
+            catch (System.ServiceModel.CommunicationException) { InicializaServer(); return com.AS_DataRequest(ProviderName, Data2); }
+            catch (System.TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
+            catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message); }
+        }
+
+
+        public object AS_GetProviderNames()
+        {
+            try { return com.AS_GetProviderNames(); }
+            catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
+            catch (System.ServiceModel.CommunicationException) { InicializaServer(); return com.AS_GetProviderNames(); }
+            catch (System.TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
+            catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message); }
+        }
+
+        public object AS_GetParams(string ProviderName, ref object OwnerData)
+        {
+            try { return com.AS_GetParams(ProviderName, ref OwnerData); }
+            catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
+            catch (System.ServiceModel.CommunicationException) { InicializaServer(); return com.AS_GetParams(ProviderName, ref OwnerData); }
+            catch (System.TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
+            catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message); }
+        }
+
+        public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
+        {
+            try { return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData); }
+            catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
+            catch (System.ServiceModel.CommunicationException) { InicializaServer(); return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData); }
+            catch (System.TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
+            catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message); }
+        }
+        public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
+        {
+            try { com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData); }
+            catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
+            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
+            catch (System.TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
+            catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message); }
+        }
+        #endregion
+
+        #region Funciones Combinacion SmartRecords y appserver
+        public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
+        {
+            try
+            {
+                g_data_in = p_data_in;
+                object[] pdata_in = (object[])p_data_in;
+                object[] pdata;
+                int i = com.ProgramLogin(pdata_in, out pdata, out p_txtError);
+                p_data_out = pdata;
+                return i;
+            }
+            catch (System.ServiceModel.FaultException ex)
+            {
+                throw new System.Runtime.InteropServices.COMException(ex.Message);
+            }
+            catch (System.ServiceModel.CommunicationException ex)
+            {
+                p_data_out = 0;
+                p_txtError = ex.Message;
+                return (0);
+            }
+            catch (System.TimeoutException ex)
+            {
+                p_data_out = 0;
+                p_txtError = ex.Message;
+                return (0);
+            }
+            catch (System.Exception ex)
+            {
+                throw new System.Runtime.InteropServices.COMException(ex.Message);
+            }
+        }
+
+        public int Generic(object pDataIN, out object pDataOUT)
+        {
+            object[] pdata_in = null;
+            if (pDataIN is DBNull)
+            {
+                pdata_in = new object[1] {""};
+
+            }
+
+            else
+                pdata_in = (object[])pDataIN;
+
+            try
+            {
+
+                object[] pdata;
+                int i = com.Generic(pdata_in, out pdata);
+                pDataOUT = pdata;
+                return i;
+            }
+            catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
+            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
+            catch (System.TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
+            catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message); }
+        }
+
+        public DateTime BuscarFechaServidor()
+        {
+            try { return com.BuscarFechaServidor(); }
+            catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
+            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        public void ActualizarSalidas(string pStCodProg)
+        {
+            try { com.ActualizarSalidas(pStCodProg); }
+            catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
+            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        public void BuscarPathProgramaArreglo(object pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object pDataOUT)
+        {
+            try
+            {
+                object[] pArrPrograma1 = (object[])pArrPrograma;
+                object[] pdataOUT; ;
+                com.BuscarPathProgramaArreglo(pArrPrograma1, pStParams, pStTipUsua, pStCodUsua, out pdataOUT);
+                pDataOUT = pdataOUT;
+
+            }
+            catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
+            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        public int GenerarRMT(object pDataIN)
+        {
+            try
+            {
+                object[] pDataIN1 = (object[])pDataIN;
+
+                int i = com.GenerarRMT(pDataIN1);
+                return i;
+            }
+            catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
+            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        public void AsignaEmpresa(object pDataIN)
+        {
+            try
+            {
+                object[] pDataIN1 = (object[])pDataIN;
+                com.AsignaEmpresa(pDataIN1);
+
+            }
+            catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
+            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
+        {
+            try
+            {
+                object[] pDataIN1 = (object[])pDataIN;
+                object[] pdataOUT;
+                int i = com.EjecutarSQL(pDataIN1, out pdataOUT, out pStError);
+                pDataOUT = pdataOUT;
+                return i;
+            }
+            catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
+            catch (System.ServiceModel.CommunicationException) { InicializaServer(); object[] oDataIN = (object[])pDataIN; object[] pdataOUT; int i = com.EjecutarSQL(oDataIN, out pdataOUT, out pStError); pDataOUT = pdataOUT; return i; }
+            catch (System.TimeoutException) { InicializaServer(); object[] oDataIN = (object[])pDataIN; object[] pdataOUT; int i = com.EjecutarSQL(oDataIN, out pdataOUT, out pStError); pDataOUT = pdataOUT; return i; }
+            catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message); }
+        }
+
+        #endregion
+
+        private void OnChannelFaulted(object sender, EventArgs e)
+        {
+        }
+        #region IDisposable Members
+        public void Dispose()
+        {
+            if (com != null)
+            {
+                IClientChannel channel = (IClientChannel)com;
+                if (channel.State == CommunicationState.Faulted)
+                {
+                    channel.Abort();
+                }
+                else
+                {
+                    channel.Close();
+                }
+            }
+        }
+        #endregion
+      
+        #endregion
+    }
+}
