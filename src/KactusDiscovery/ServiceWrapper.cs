@@ -1,0 +1,17 @@
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    public class ServiceWrapper<T>
+    {
+        public T Channel { get; private set; }
+
+        // valueA: servidor de aplicaciones; valueB: puerto TCP
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            Channel = new ChannelFactory<T>(binding, address).CreateChannel();
+        }
+    }
+}
