@@ -24,7 +24,7 @@ namespace PicpcServer
             ServiceHost host = new ServiceHost(typeof(PicpcWcfService));
             // Mono escucha en todas las interfaces para "localhost": la escucha va a 127.0.0.1, la dirección es la de ServiceWrapper.
             string ruta = ":" + puerto + "/" + typeof(IPicpcWcfService).Name;
-            host.AddServiceEndpoint(typeof(IPicpcWcfService), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost" + ruta, new Uri("net.tcp://127.0.0.1" + ruta));
+            host.AddServiceEndpoint(typeof(IPicpcWcfService), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost" + ruta, new Uri("net.tcp://127.0.0.1" + ruta));
             host.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
             host.Open();
             return host;
