@@ -17,8 +17,8 @@ namespace PicpcGateway
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
         public PicpcComGateway()
         {
@@ -29,20 +29,20 @@ namespace PicpcGateway
         #region Funciones Remotes
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
 
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
             }
         }
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string puerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = servidor;
+            g_puerto = puerto;
 
 
-            ServiceWrapper<IPicpcWcfService> w = new ServiceWrapper<IPicpcWcfService>(valueA, valueB);
+            ServiceWrapper<IPicpcWcfService> w = new ServiceWrapper<IPicpcWcfService>(servidor, puerto);
             com = w.Channel;
         }
         #endregion

@@ -6,11 +6,10 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        // valueA: servidor de aplicaciones; valueB: puerto TCP
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string servidor, string puerto)
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.Transport);
-            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            EndpointAddress address = new EndpointAddress("net.tcp://" + servidor + ":" + puerto + "/" + typeof(T).Name);
             Channel = new ChannelFactory<T>(binding, address).CreateChannel();
         }
     }
