@@ -42,8 +42,7 @@ namespace PicpcGateway
             g_puerto = puerto;
 
 
-            ServiceWrapper<IPicpcWcfService> w = new ServiceWrapper<IPicpcWcfService>(servidor, puerto);
-            com = w.Channel;
+            com = new ServiceWrapper<IPicpcWcfService>(servidor, puerto).Channel;
         }
         #endregion
 
@@ -102,7 +101,7 @@ namespace PicpcGateway
                 Params= "";
 
             object[] oParametros;
-            if (Params is object[] && !(Params is DBNull ))            
+            if (Params is object[])            
                 oParametros = (object[])Params;            
             else
             {
@@ -209,9 +208,8 @@ namespace PicpcGateway
             try
             {
                 g_data_in = p_data_in;
-                object[] pdata_in = (object[])p_data_in;
                 object[] pdata;
-                int i = com.ProgramLogin(pdata_in, out pdata, out p_txtError);
+                int i = com.ProgramLogin((object[])p_data_in, out pdata, out p_txtError);
                 p_data_out = pdata;
                 return i;
             }
@@ -239,7 +237,7 @@ namespace PicpcGateway
 
         public int Generic(object pDataIN, out object pDataOUT)
         {
-            object[] pdata_in = null;
+            object[] pdata_in;
             if (pDataIN is DBNull)
             {
                 pdata_in = new object[1] {""};
@@ -285,9 +283,8 @@ namespace PicpcGateway
         {
             try
             {
-                object[] pArrPrograma1 = (object[])pArrPrograma;
-                object[] pdataOUT; ;
-                com.BuscarPathProgramaArreglo(pArrPrograma1, pStParams, pStTipUsua, pStCodUsua, out pdataOUT);
+                object[] pdataOUT;
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pdataOUT);
                 pDataOUT = pdataOUT;
 
             }
@@ -301,10 +298,7 @@ namespace PicpcGateway
         {
             try
             {
-                object[] pDataIN1 = (object[])pDataIN;
-
-                int i = com.GenerarRMT(pDataIN1);
-                return i;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
             catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
@@ -316,8 +310,7 @@ namespace PicpcGateway
         {
             try
             {
-                object[] pDataIN1 = (object[])pDataIN;
-                com.AsignaEmpresa(pDataIN1);
+                com.AsignaEmpresa((object[])pDataIN);
 
             }
             catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
@@ -330,15 +323,14 @@ namespace PicpcGateway
         {
             try
             {
-                object[] pDataIN1 = (object[])pDataIN;
                 object[] pdataOUT;
-                int i = com.EjecutarSQL(pDataIN1, out pdataOUT, out pStError);
+                int i = com.EjecutarSQL((object[])pDataIN, out pdataOUT, out pStError);
                 pDataOUT = pdataOUT;
                 return i;
             }
             catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
-            catch (System.ServiceModel.CommunicationException) { InicializaServer(); object[] oDataIN = (object[])pDataIN; object[] pdataOUT; int i = com.EjecutarSQL(oDataIN, out pdataOUT, out pStError); pDataOUT = pdataOUT; return i; }
-            catch (System.TimeoutException) { InicializaServer(); object[] oDataIN = (object[])pDataIN; object[] pdataOUT; int i = com.EjecutarSQL(oDataIN, out pdataOUT, out pStError); pDataOUT = pdataOUT; return i; }
+            catch (System.ServiceModel.CommunicationException) { InicializaServer(); object[] pdataOUT; int i = com.EjecutarSQL((object[])pDataIN, out pdataOUT, out pStError); pDataOUT = pdataOUT; return i; }
+            catch (System.TimeoutException) { InicializaServer(); object[] pdataOUT; int i = com.EjecutarSQL((object[])pDataIN, out pdataOUT, out pStError); pDataOUT = pdataOUT; return i; }
             catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message); }
         }
 
