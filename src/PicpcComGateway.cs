@@ -146,21 +146,21 @@ namespace PicpcGateway
         #region Miembros de IAppServer
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] Data2;
+            object[] oData;
 
             if (!(Data is DBNull))
-                Data2 = (object[])Data;
+                oData = (object[])Data;
             else
             {
-             Data2 = new object[1];
-             Data2[0]="";
+             oData = new object[1];
+             oData[0]="";
             }
             try
             {              
-                return com.AS_DataRequest(ProviderName, Data2);
+                return com.AS_DataRequest(ProviderName, oData);
             }
             catch (System.ServiceModel.FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
-            catch (System.ServiceModel.CommunicationException) { InicializaServer(); return com.AS_DataRequest(ProviderName, Data2); }
+            catch (System.ServiceModel.CommunicationException) { InicializaServer(); return com.AS_DataRequest(ProviderName, oData); }
             catch (System.TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
             catch (System.Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message); }
         }
